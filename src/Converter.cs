@@ -1,0 +1,72 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Converter : Building
+{
+    public int[] ArrayOfSortedItems = new int[8];
+    public Recipes allTheRecipes;
+
+    public override void Load()
+    {
+        StartCoroutine(tryConverting());
+    }
+    public override void ReceiveItem(GameObject item)
+    {
+        item.GetComponent<PoolableObject>().PoolObject();
+        Item item1 = item.GetComponent<Item>();
+        ArrayOfSortedItems[(int)item1.myitemType]++;
+    }
+    private IEnumerator tryConverting()
+    {
+        while (true)
+        {
+            yield return new WaitUntil(()=> !Singleton<DataManager>.Instance.PowerOff);
+            yield return new WaitForSeconds(1f);
+            int howManyRequriedItemsCheck = -1;
+            bool isdone = false;
+            for (int BluePrintItem = 0; BluePrintItem < allTheRecipes.Respies.Count; BluePrintItem++)
+            {
+                for (int RespiesInputItem = 0; RespiesInputItem < allTheRecipes.Respies[BluePrintItem].Input.Count; RespiesInputItem++)
+                {
+                    itemTypeAmount itemInList = allTheRecipes.Respies[BluePrintItem].Input[RespiesInputItem];
+
+                    if (ArrayOfSortedItems[(int)itemInList.typeOfItem] < itemInList.Amount)
+                    {
+                        break;
+                    }
+                    if(RespiesInputItem == allTheRecipes.Respies[BluePrintItem].Input.Count - 1)
+                    {
+                        isdone = true;
+                    }
+                }
+                if (isdone)
+                {
+                    howManyRequriedItemsCheck = BluePrintItem;
+                    break;
+                }
+            }
+            if (isdone)
+            {
+                if(ConnectedToBuilding == null)
+                {
+                    continue;
+                }
+                foreach(itemTypeAmount itemInList in allTheRecipes.Respies[howManyRequriedItemsCheck].Input)
+                {
+                    ArrayOfSortedItems[(int)itemInList.typeOfItem] -= itemInList.Amount;
+                }
+                PoolableObject newItem = Singleton<ItemManager>.Instance.ItemPools[allTheRecipes.Respies[howManyRequriedItemsCheck].Output].GetObject();
+                newItem.SpawnObject(transform.position);
+                AudioPlayInfo audioInfo = new AudioPlayInfo(){
+                    Clip = Singleton<DataManager>.Instance.AudioSamples.DrillSounds[Random.Range(0, Singleton<DataManager>.Instance.AudioSamples.DrillSounds.Length)],
+                    Pitch = 1f,
+                    Volume = 1f,
+                    Priorty = 128
+                };
+                Singleton<AudioManager>.Instance.PlaySound(audioInfo, transform.position);
+                ConnectedToBuilding.ReceiveItem(newItem.gameObject);
+            }
+        }
+    }
+}
