@@ -113,7 +113,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                 case ItemTypes.robotHead:
                     if (_amountParts[2] > 0 && _amountParts[2] >= _amountSell)
                     {
-                        for (int i = 0; i < _amountSell + 1; i++)
+                        for (int i = 0; i < _amountSell; i++)
                         {
                             _economyManager.SellHead();
                         }
@@ -126,7 +126,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                 case ItemTypes.robotLeg:
                     if (_amountParts[0] > 0 && _amountParts[0] >= _amountSell)
                     {
-                        for (int i = 0; i < _amountSell + 1; i++)
+                        for (int i = 0; i < _amountSell; i++)
                         {
                             _economyManager.SellLeg();
                         }
@@ -139,7 +139,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                 case ItemTypes.robotArm:
                     if (_amountParts[1] > 0 && _amountParts[1] >= _amountSell)
                     {
-                        for (int i = 0; i < _amountSell + 1; i++)
+                        for (int i = 0; i < _amountSell; i++)
                         {
                             _economyManager.SellArm();
                         }
@@ -151,7 +151,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                 case ItemTypes.fullMech:
                     if (_amountParts[3] > 0 && _amountParts[3] >= _amountSell)
                     {
-                        for (int i = 0; i < _amountSell + 1; i++)
+                        for (int i = 0; i < _amountSell; i++)
                         {
                             _economyManager.SellMech();
                         }

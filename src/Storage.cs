@@ -86,11 +86,25 @@ public class Storage : Building
     }
     public void AddAmount(int _amount)
     {
+        AmountInStorage += _amount;
         Singleton<StorageManager>.Instance.AddToStorages(TypeStorage, _amount);
         for (int i = 0; i < _amount; i++)
         {
             AddHoldPoint();
         }
+    }
+    /// <summary>
+    /// Takes out what TakeAmount allows and returns how many were taken.
+    /// </summary>
+    public int RemoveAmount(int _amount)
+    {
+        int _taken = TakeAmount(_amount);
+        AmountInStorage -= _taken;
+        for (int i = 0; i < _taken; i++)
+        {
+            RemoveHoldPoint();
+        }
+        return _taken;
     }
     protected override void OnDestroyBuilding()
     {
@@ -148,11 +162,11 @@ public class Storage : Building
 
     private void RemoveHoldPoint()
     {
-        if (m_HoldPointIndex >= 0)
+        if(m_HoldPointIndex > 0) m_HoldPointIndex--;
+        if (m_HoldPointIndex < HoldPoints.Length)
         {
             HoldPoints[m_HoldPointIndex].SetActive(false);
         }
-        if(m_HoldPointIndex > 0) m_HoldPointIndex--;
 
     }
 }

@@ -163,6 +163,12 @@ public class StorageManager : Singleton<StorageManager>
         //Calculate new amount
         int newAmount = AmountStored[type] - amount;
 
+        //Take it out of the storages of that type
+        foreach (Storage storage in m_Storages)
+        {
+            if (storage.TypeStorage == type) amount -= storage.RemoveAmount(amount);
+        }
+
         if (newAmount <= 0)
         {
             AmountStored[type] = 0;
