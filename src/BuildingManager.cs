@@ -78,6 +78,7 @@ public class BuildingManager : MonoBehaviour
                 {
                     m_SelectedBuilding.GetComponent<Building>().Place(m_PreviousGridData, m_DirectionValues[m_CurrentFacingDirection]);
                     m_SelectedBuilding = null;
+                    IsLifting = false;
                     m_CurrentBuidingTool = _tool;
                     return;
                 }

@@ -134,6 +134,11 @@ public class ConveyerBelt : Building
         // A belt accepts more only while it is connected onward and holds fewer than 10 items.
         return ConnectedToBuilding && Item.Count < 10;
     }
+
+    public override bool AllowedToPassObject(GameObject item)
+    {
+        return AllowedToPassObject();
+    }
     #endregion
 
 

@@ -174,10 +174,15 @@ public static class Host
         }
         _out.AppendLine("   " + string.Concat(Enumerable.Range(0, _grid.GetLength(0)).Select(x => x + "  ")));
         _out.AppendLine("buildings:").Append(_buildings);
+        foreach (Building _held in Engine.LiveObjects().Select(_go => _go.GetComponent<Building>()).Where(_b => _b != null && _b.GridData == null))
+        {
+            _out.AppendLine("held: " + _held.BuildingType + " over " + Cell(_held.transform.position));
+        }
+        GameObject _box = Engine.LiveObjects().First(_go => _go.name == "SelectionBox");
+        _out.AppendLine("selection box: " + (_box.activeSelf ? "at " + Cell(_box.transform.position) : "hidden"));
         foreach (RobotAi _drone in Engine.LiveObjects().Select(_go => _go.GetComponent<RobotAi>()).Where(_d => _d != null))
         {
-            Vector3Int _cell = Vector3Int.RoundToInt(_drone.transform.position);
-            _out.AppendLine("drone of the " + _drone.myStorage.TypeStorage + " storage at (" + _cell.x + "," + _cell.z + ")");
+            _out.AppendLine("drone of the " + _drone.myStorage.TypeStorage + " storage at " + Cell(_drone.transform.position));
         }
         Light[] _lights = Engine.LiveObjects().Where(_go => _go.activeInHierarchy).Select(_go => _go.GetComponent<Light>()).Where(_l => _l != null).ToArray();
         _out.AppendLine("lights on: " + (_lights.Length == 0 ? "none" : string.Join(", ", _lights.Select(_l => _l.name))));
@@ -185,6 +190,12 @@ public static class Host
         _out.AppendLine(string.Format(CultureInfo.InvariantCulture, "camera: field of view {0:0.#}, turn {1:0.#}", _vcam.m_Lens.FieldOfView,
             _vcam.GetCinemachineComponent<CinemachineOrbitalTransposer>().m_XAxis.Value));
         _out.AppendLine("power: " + (DataManager.Instance.PowerOff ? "off" : "on") + ", money: " + EconomyManager.instance.m_Money);
+    }
+
+    private static string Cell(Vector3 _position)
+    {
+        Vector3Int _cell = Vector3Int.RoundToInt(_position);
+        return "(" + _cell.x + "," + _cell.z + ")";
     }
 
     private static char Letter(Building _building)
