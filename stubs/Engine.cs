@@ -344,7 +344,12 @@ namespace StandIn
             _co.m_Waited = 0;
             try
             {
-                _co.m_Done |= !_co.m_Routine.MoveNext();
+                // a WaitUntil that already holds lets the routine go on in the same frame
+                do
+                {
+                    _co.m_Done |= !_co.m_Routine.MoveNext();
+                }
+                while (!_co.m_Done && _co.m_Routine.Current is WaitUntil _until && _until.m_Predicate());
             }
             catch (Exception _e)
             {
