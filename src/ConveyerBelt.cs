@@ -135,6 +135,9 @@ public class ConveyerBelt : Building
         return ConnectedToBuilding && Item.Count < 10;
     }
 
+    /// <summary>
+    /// A belt takes any item on the same terms, so a belt behind it can't fill it past 10.
+    /// </summary>
     public override bool AllowedToPassObject(GameObject item)
     {
         return AllowedToPassObject();

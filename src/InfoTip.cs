@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// One tutorial tip: its text, the buildings it unlocks and what tells that its step is done.
 /// </summary>

@@ -91,7 +91,6 @@ namespace StandIn
         {
             s_InFrame = true;
             Time.deltaTime = _length * Time.timeScale;
-            Time.time += Time.deltaTime;
             List<Component> _live = Usable();
             foreach (Component _c in _live)
             {

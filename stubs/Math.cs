@@ -35,7 +35,6 @@ namespace UnityEngine
         }
 
         public static Vector3 zero => new Vector3(0, 0, 0);
-        public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
         public static Vector3 back => new Vector3(0, 0, -1);
@@ -199,7 +198,6 @@ namespace UnityEngine
         }
 
         public static int Range(int _min, int _max) => _max <= _min ? _min : s_Random.Next(_min, _max);
-        public static float Range(float _min, float _max) => _min + (float)s_Random.NextDouble() * (_max - _min);
     }
 
     public struct Color

@@ -22,7 +22,14 @@ public static class Host
         while (!Engine.QuitRequested && (_line = Console.ReadLine()) != null)
         {
             Console.WriteLine("> " + _line);
-            Run(_line);
+            try
+            {
+                Run(_line);
+            }
+            catch (Exception _e)
+            {
+                Console.WriteLine(_e.GetType().Name + ": " + _e.Message);
+            }
         }
     }
 
@@ -44,8 +51,13 @@ public static class Host
         switch (_words[0])
         {
             case "press":
-                Button _button = FindActive(_arg)?.GetComponent<Button>();
-                if (_button != null && _button.interactable)
+                GameObject _pressed = FindActive(_arg);
+                Button _button = _pressed?.GetComponent<Button>();
+                if (_pressed != null && _button == null)
+                {
+                    Console.WriteLine(_arg + " is not a button");
+                }
+                else if (_button != null && _button.interactable)
                 {
                     _button.onClick.Invoke();
                 }
