@@ -341,20 +341,17 @@ namespace StandIn
         private static void Step(Coroutine _co)
         {
             _co.m_Waited = 0;
-            try
+            bool _running = false;
+            // a WaitUntil that already holds lets the routine go on in the same frame
+            Call(() =>
             {
-                // a WaitUntil that already holds lets the routine go on in the same frame
                 do
                 {
-                    _co.m_Done |= !_co.m_Routine.MoveNext();
+                    _running = _co.m_Routine.MoveNext();
                 }
-                while (!_co.m_Done && _co.m_Routine.Current is WaitUntil _until && _until.m_Predicate());
-            }
-            catch (Exception _e)
-            {
-                _co.m_Done = true;
-                Call(() => throw _e);
-            }
+                while (_running && _co.m_Routine.Current is WaitUntil _until && _until.m_Predicate());
+            });
+            _co.m_Done |= !_running;
         }
 
         private static void RunCoroutines()

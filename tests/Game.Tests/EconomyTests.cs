@@ -3,9 +3,13 @@ using Xunit;
 public class EconomyTests
 {
     /// <summary>The game with a storage for each part; each gets the stock given, as a drone hands it in.</summary>
-    private static void Stock(int _legs, int _arms, int _heads)
+    private static void Stock(int _legs, int _arms, int _heads, bool _mechStorage = true)
     {
-        Play.Free("press BuildTool", "press LegStorage", "click 0 9", "press ArmStorage", "click 2 9", "press HeadStorage", "click 4 9", "press MechStorage", "click 6 9");
+        Play.Free("press BuildTool", "press LegStorage", "click 0 9", "press ArmStorage", "click 2 9", "press HeadStorage", "click 4 9");
+        if (_mechStorage)
+        {
+            Play.Run("press MechStorage", "click 6 9");
+        }
         Play.At<Storage>(0, 9).AddAmount(_legs);
         Play.At<Storage>(2, 9).AddAmount(_arms);
         Play.At<Storage>(4, 9).AddAmount(_heads);
@@ -62,12 +66,8 @@ public class EconomyTests
     [Fact]
     public void StoreMechNeedsAFullMechStorage()
     {
-        Play.Free("press BuildTool", "press LegStorage", "click 0 9", "press ArmStorage", "click 2 9", "press HeadStorage", "click 4 9");
-        Play.At<Storage>(0, 9).AddAmount(1);
-        Play.At<Storage>(2, 9).AddAmount(1);
-        Play.At<Storage>(4, 9).AddAmount(1);
-        StorageManager.Instance.UpdateStorages();
-        Play.Run("press SellTabButton", "press StoreMech");
+        Stock(1, 1, 1, false);
+        Play.Run("press StoreMech");
 
         Assert.Equal(0, StorageManager.Instance.GetAmount(ItemTypes.fullMech));
         Assert.Equal(1, StorageManager.Instance.GetAmount(ItemTypes.robotLeg));
