@@ -38,6 +38,7 @@ public class Building : MonoBehaviour
         }
 
         Load();
+        AlreadyBuild = true;
         FacingdDiretion = _dir;
         GridData = _data;
         IsLifiting = false;

@@ -9,7 +9,7 @@ public class Converter : Building
 
     public override void Load()
     {
-        StartCoroutine(tryConverting());
+        if (!AlreadyBuild) StartCoroutine(tryConverting());
     }
     public override void ReceiveItem(GameObject item)
     {

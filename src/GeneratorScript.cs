@@ -18,7 +18,7 @@ public class GeneratorScript : Building
     public override void Load()
     {
         base.Load();
-        genStart();
+        if (!AlreadyBuild) genStart();
     }
 
     void genStart()

@@ -1,9 +1,9 @@
 /*
  * A storage building accepts items of one type up to a capacity of 30, reports its stock to
  * StorageManager and shows one hold point child per stored item. Load registers it with
- * StorageManager, spawns a helper robot for every type except fullMech, and gathers and hides the
- * Item children used as hold points. ReceiveItem returns an accepted item to its pool, adds one to
- * the stock and asks StorageManager to recompute its totals.
+ * StorageManager, spawns a helper robot for every type except fullMech, and on the first placement
+ * gathers and hides the Item children used as hold points. ReceiveItem returns an accepted item to
+ * its pool, adds one to the stock and asks StorageManager to recompute its totals.
  */
 using System.Collections.Generic;
 using Unity.Mathematics;
@@ -50,7 +50,8 @@ public class Storage : Building
         }
 
         // Children carrying an Item component serve as visual hold points; they start hidden, and
-        // AddHoldPoint reveals them one at a time.
+        // AddHoldPoint reveals them one at a time. A move keeps them as they are.
+        if (AlreadyBuild) return;
         Item[] holdPoints = GetComponentsInChildren<Item>();
         List<GameObject> tempItemsAlive = new List<GameObject>();
         foreach (Item holdPoint in holdPoints)
