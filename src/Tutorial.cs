@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Shows the tips of the ToolTips asset one at a time while the tooltip toggle is on; each passes
-/// when its check holds and unlocks its building buttons while it shows.
+/// when its check holds and unlocks its building buttons once it shows or passes.
 /// </summary>
 public class Tutorial : Singleton<Tutorial>
 {
@@ -44,7 +44,10 @@ public class Tutorial : Singleton<Tutorial>
         if (InTutorial)
         {
             m_TipText.text = _currentTip.Text;
-            BuildingUI.Instance.HideOrShowButtons(_currentTip.UnlockBuildings, true);
+            foreach (InfoTip _tip in GetTips.FindAll(_tip => _tip == _currentTip || _tip.IsChecked()))
+            {
+                BuildingUI.Instance.HideOrShowButtons(_tip.UnlockBuildings, true);
+            }
         }
         else
         {

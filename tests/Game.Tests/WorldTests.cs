@@ -85,6 +85,7 @@ public class WorldTests
 
         Play.Run("press BuildTool", "press ConveyerBelt", "press MoveTool", "press DestroyTool", "wait 31");
         Assert.Contains("TipText: text \"Hold Q or E", Host.Show());
+        Assert.Contains("Spliter: button\n", Host.Show().Replace("\r", ""));
         Assert.DoesNotContain("last trigger Open", Host.Show());
 
         Play.Run("key Q", "press SellTabButton");
