@@ -1,5 +1,5 @@
-// Stand-in for Unity's UI, event system, UnityEvent and TextMeshPro packages, written from what the
-// scripts in src/ call.
+// Stand-in for Unity's UI, event system, UnityEvent, TextMeshPro and Cinemachine packages, written
+// from what the scripts in src/ call.
 using System;
 using System.Collections.Generic;
 using StandIn;
