@@ -112,8 +112,8 @@ public class BuildingTests
     [Fact]
     public void MovedGeneratorKeepsItsRateAndMovedStorageItsHoldPoints()
     {
-        Play.Free("press BuildTool", "key R", "press MetalGenerator", "click 0 0", "press ConveyerBelt", "click 1 0", "press Converter", "click 2 0",
-            "press ConveyerBelt", "click 3 0", "press LegStorage", "click 4 0", "press MoveTool", "click 0 0", "click 0 0", "click 4 0", "click 4 0", "wait 20");
+        FactoryTests.Row("ConveyerBelt", "Converter", "ConveyerBelt", "LegStorage");
+        Play.Run("press MoveTool", "click 0 0", "click 0 0", "click 4 0", "click 4 0", "wait 20");
 
         Storage _storage = Play.At<Storage>(4, 0);
         Assert.Equal(4, _storage.AmountInStorage);

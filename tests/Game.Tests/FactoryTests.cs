@@ -5,7 +5,7 @@ using Xunit;
 public class FactoryTests
 {
     /// <summary>A metal generator at 0,0 and the given buildings after it on row 0, all facing right.</summary>
-    private static string Row(params string[] _buildings)
+    internal static string Row(params string[] _buildings)
     {
         string[] _commands = new[] { "press BuildTool", "key R", "press MetalGenerator", "click 0 0" }
             .Concat(_buildings.SelectMany((_building, x) => new[] { "press " + _building, "click " + (x + 1) + " 0" })).ToArray();
