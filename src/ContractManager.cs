@@ -114,7 +114,7 @@ public class ContractManager : MonoBehaviour
                 if (contractActive)
                     break;
 
-                if (Random.Range(0, 100) <= m_contractEventChance)
+                if (Random.Range(0, 100) < m_contractEventChance)
                 {
                     SpawnContract();
                 }

@@ -23,6 +23,7 @@ public class ContractUI : MonoBehaviour
     private Contract _latestContract;
     private Animator m_anim;
     private float m_contractTime;
+    private IEnumerator m_countdown;
     private void Awake()
     {
         instance = this;
@@ -108,11 +109,12 @@ public class ContractUI : MonoBehaviour
         m_contractFinishButton.SetActive(false);
 
         m_expirationTimerObject.SetActive(true);
-        StartCoroutine(CountdownTillContractExpires());
+        m_countdown = CountdownTillContractExpires();
+        StartCoroutine(m_countdown);
     }
     public void AcceptButtons()
     {
-        StopCoroutine(CountdownTillContractExpires());
+        if (m_countdown != null) StopCoroutine(m_countdown);
 
         m_contractButtons.SetActive(false);
         m_contractFinishButton.SetActive(true);
@@ -121,7 +123,7 @@ public class ContractUI : MonoBehaviour
     }
     public void CloseButtons()
     {
-        StopCoroutine(CountdownTillContractExpires());
+        if (m_countdown != null) StopCoroutine(m_countdown);
         m_contractRequirementsText.enabled = false;
         m_contractTimerText.enabled = false;
         m_contractMoneyText.enabled = false;

@@ -40,6 +40,10 @@ public class RobotAi : MonoBehaviour
         }
         BuildingManager.Instance.GridChanged += RecalulatePath;
     }
+    private void OnDestroy()
+    {
+        BuildingManager.Instance.GridChanged -= RecalulatePath;
+    }
     private void RecalulatePath(object sender, GridData yes)
     {
         if (GotGoal)
@@ -77,6 +81,7 @@ public class RobotAi : MonoBehaviour
                     if(Goal.buildingobject == null)
                     {
                         GotGoal = false;
+                        break;
                     }
 
                     // if running drive to  belt/building
@@ -248,7 +253,7 @@ public class RobotAi : MonoBehaviour
             for(int i = 1; i < openList.Count; i++)
             {
 
-                if(openList[i].Fcost <= currentNode.Fcost && openList[i].hcost < currentNode.hcost)
+                if(openList[i].Fcost < currentNode.Fcost || openList[i].Fcost == currentNode.Fcost && openList[i].hcost < currentNode.hcost)
                 {
                     currentNode = openList[i];
                 }
@@ -273,16 +278,17 @@ public class RobotAi : MonoBehaviour
 
 
                 int moveCost = currentNode.gcost + GetManhattendistance(currentNode.gridData, neighbourNode);
+                GridDataWithPathInfo neighbourInfo = openList.Find(x => x.gridData == neighbourNode) ?? new GridDataWithPathInfo(neighbourNode);
 
-                if(moveCost < neighbourNode.gcost || !openList.Exists(x => x.gridData == neighbourNode))
+                if(moveCost < neighbourInfo.gcost || !openList.Exists(x => x.gridData == neighbourNode))
                 {
-                    neighbourNode.gcost = moveCost;
-                    neighbourNode.hcost = GetManhattendistance(currentNode.gridData, neighbourNode);
+                    neighbourInfo.gcost = moveCost;
+                    neighbourInfo.hcost = GetManhattendistance(neighbourNode, GoingTo);
                     neighbourNode.parent = currentNode.gridData;
 
                     if(!openList.Exists(x => x.gridData == neighbourNode))
                     {
-                        openList.Add(new GridDataWithPathInfo(neighbourNode));
+                        openList.Add(neighbourInfo);
                     }
                 }
             }

@@ -1,9 +1,9 @@
 /*
  * A splitter building deals incoming items in turn to up to three conveyor belts next to it.
  * UpdateBuilding records each neighbouring belt that does not face into the splitter in a free
- * slot of _ConnectBelts and recounts MaxIndex. ReceiveItem forwards each item to slot BeltIndex
- * and then advances the index, wrapping at MaxIndex. The AllowedToPassObject overloads report true
- * when any connected belt would accept.
+ * slot of _ConnectBelts and recounts MaxIndex. ReceiveItem forwards each item to slot BeltIndex, or
+ * to the next slot whose belt accepts it, and then advances the index, wrapping at MaxIndex. The
+ * AllowedToPassObject overloads report true when any connected belt would accept.
  */
 using UnityEngine;
 
@@ -120,6 +120,12 @@ public class Spliter : Building
         if (BeltIndex >= MaxIndex) BeltIndex = 0;
 
         item.transform.position = transform.position;
+
+        //Pass over belts that are gone or full
+        for (int i = 0; i < _ConnectBelts.Length && !(_ConnectBelts[BeltIndex] && _ConnectBelts[BeltIndex].AllowedToPassObject(item)); i++)
+        {
+            BeltIndex = (BeltIndex + 1) % _ConnectBelts.Length;
+        }
 
         //Set belt to index and go up
         if (_ConnectBelts[BeltIndex])

@@ -303,6 +303,10 @@ namespace StandIn
                 }
                 foreach (Component _c in _go.m_Components)
                 {
+                    if (s_Awoken.Contains(_c))
+                    {
+                        Send(_c, "OnDestroy");
+                    }
                     _c.m_Dead = true;
                 }
                 _go.transform.parent?.m_Children.Remove(_go.transform);

@@ -64,6 +64,20 @@ public class EconomyTests
     }
 
     [Fact]
+    public void SellTabPaysOnceForEachHeadAndMechSold()
+    {
+        Stock(1, 1, 2);
+        Play.Run("press StoreMech", "set SellAmount 1");
+        int _money = EconomyManager.instance.m_Money;
+
+        Play.Run("press SellHead", "press SellMech");
+
+        Assert.Equal(_money + 9 + 50, EconomyManager.instance.m_Money);
+        Assert.Equal(0, StorageManager.Instance.GetAmount(ItemTypes.robotHead));
+        Assert.Equal(0, StorageManager.Instance.GetAmount(ItemTypes.fullMech));
+    }
+
+    [Fact]
     public void StoreMechNeedsAFullMechStorage()
     {
         Stock(1, 1, 1, false);

@@ -1,4 +1,5 @@
 using System.Linq;
+using StandIn;
 using UnityEngine;
 using Xunit;
 
@@ -59,6 +60,17 @@ public class FactoryTests
 
         int[] _counts = { Play.At<ConveyerBelt>(2, 3).Item.Count, Play.At<ConveyerBelt>(3, 2).Item.Count, Play.At<ConveyerBelt>(2, 1).Item.Count };
         Assert.True(_counts.Min() >= 3 && _counts.Max() - _counts.Min() <= 1, string.Join(",", _counts));
+    }
+
+    [Fact]
+    public void SplitterPassesOverABeltThatIsGone()
+    {
+        Play.Free("press BuildTool", "key R", "press MetalGenerator", "click 0 2", "press ConveyerBelt", "click 1 2", "press Spliter", "click 2 2",
+            "press ConveyerBelt", "click 3 2", "click 4 2", "key R", "key R", "key R", "click 2 3", "click 2 4", "key R", "key R", "click 2 1", "click 2 0", "press DestroyTool", "click 2 1", "wait 21");
+
+        int _onBelts = Engine.LiveObjects().Select(_go => _go.GetComponent<ConveyerBelt>()).Sum(_belt => _belt != null ? _belt.Item.Count : 0);
+        Assert.True(_onBelts >= 9, _onBelts.ToString());
+        Assert.Equal(_onBelts, Engine.LiveObjects().Count(_go => _go.activeInHierarchy && _go.GetComponent<Item>() != null));
     }
 
     [Fact]
@@ -123,5 +135,23 @@ public class FactoryTests
         Assert.True(Play.At<Storage>(7, 7).AmountInStorage > 0);
         Assert.Equal(Play.At<Storage>(7, 7).AmountInStorage, StorageManager.Instance.GetAmount(ItemTypes.robotLeg));
         Assert.Equal(0, Play.At<Storage>(4, 0).AmountInStorage);
+    }
+
+    [Fact]
+    public void DroneWhoseBeltIsLiftedWhileItWaitsThereLooksAgain()
+    {
+        Row("ConveyerBelt", "Converter", "ConveyerBelt", "ArmStorage");
+        Play.Run("press LegStorage", "click 7 7");
+        RobotAi _drone = WorldTests.Drone(ItemTypes.robotLeg);
+        for (int i = 0; i < 300 && !Play.Field<bool>(_drone, "GotGoal"); i++)
+        {
+            Play.Run("wait 0.1");
+        }
+        Play.At<Storage>(7, 7).AddAmount(30);
+        StorageManager.Instance.UpdateStorages();
+        Play.Run("wait 6", "press MoveTool", "click 3 0", "press SellTabButton", "set SellAmount 1", "press SellLeg");
+
+        Assert.DoesNotContain("Exception", Play.Run("wait 1"));
+        Assert.Equal(0, Play.Field<int>(_drone, "WhatAmIDoing"));
     }
 }

@@ -6,7 +6,7 @@ using Xunit;
 
 public class WorldTests
 {
-    private static RobotAi Drone(ItemTypes _type)
+    internal static RobotAi Drone(ItemTypes _type)
     {
         return Engine.LiveObjects().Select(_go => _go.GetComponent<RobotAi>()).Single(_drone => _drone != null && _drone.myStorage.TypeStorage == _type);
     }
