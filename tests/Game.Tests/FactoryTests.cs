@@ -52,11 +52,17 @@ public class FactoryTests
         Assert.Equal(0, Play.At<Storage>(2, 0).AmountInStorage);
     }
 
+    /// <summary>A metal generator and a belt into a splitter at 2,2, with two belts leading away on each of its three other sides; then the given commands.</summary>
+    private static void Splitter(params string[] _commands)
+    {
+        Play.Free(new[] { "press BuildTool", "key R", "press MetalGenerator", "click 0 2", "press ConveyerBelt", "click 1 2", "press Spliter", "click 2 2",
+            "press ConveyerBelt", "click 3 2", "click 4 2", "key R", "key R", "key R", "click 2 3", "click 2 4", "key R", "key R", "click 2 1", "click 2 0" }.Concat(_commands).ToArray());
+    }
+
     [Fact]
     public void SplitterDealsItemsToTheBeltsBesideItInTurn()
     {
-        Play.Free("press BuildTool", "key R", "press MetalGenerator", "click 0 2", "press ConveyerBelt", "click 1 2", "press Spliter", "click 2 2",
-            "press ConveyerBelt", "click 3 2", "click 4 2", "key R", "key R", "key R", "click 2 3", "click 2 4", "key R", "key R", "click 2 1", "click 2 0", "wait 21");
+        Splitter("wait 21");
 
         int[] _counts = { Play.At<ConveyerBelt>(2, 3).Item.Count, Play.At<ConveyerBelt>(3, 2).Item.Count, Play.At<ConveyerBelt>(2, 1).Item.Count };
         Assert.True(_counts.Min() >= 3 && _counts.Max() - _counts.Min() <= 1, string.Join(",", _counts));
@@ -65,8 +71,7 @@ public class FactoryTests
     [Fact]
     public void SplitterPassesOverABeltThatIsGone()
     {
-        Play.Free("press BuildTool", "key R", "press MetalGenerator", "click 0 2", "press ConveyerBelt", "click 1 2", "press Spliter", "click 2 2",
-            "press ConveyerBelt", "click 3 2", "click 4 2", "key R", "key R", "key R", "click 2 3", "click 2 4", "key R", "key R", "click 2 1", "click 2 0", "press DestroyTool", "click 2 1", "wait 21");
+        Splitter("press DestroyTool", "click 2 1", "wait 21");
 
         int _onBelts = Engine.LiveObjects().Select(_go => _go.GetComponent<ConveyerBelt>()).Sum(_belt => _belt != null ? _belt.Item.Count : 0);
         Assert.True(_onBelts >= 9, _onBelts.ToString());
