@@ -55,12 +55,12 @@ public class Building : MonoBehaviour
         //update neighbours with new neigbour (check if it can connect)
         if (_tempNeighbours != null)
         {
-            foreach(GridData _data2 in _tempNeighbours)
+            foreach(GridData _neighbour in _tempNeighbours)
             {
-                if (_data2 != null && _data2.buildingobject)
+                if (_neighbour != null && _neighbour.buildingobject)
                 {
-                    _data2.buildingobject.GetComponent<Building>().UpdateBuilding(this);
-                    UpdateBuilding(_data2.buildingobject.GetComponent<Building>());
+                    _neighbour.buildingobject.GetComponent<Building>().UpdateBuilding(this);
+                    UpdateBuilding(_neighbour.buildingobject.GetComponent<Building>());
                 }
             }
         }

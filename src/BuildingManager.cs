@@ -230,9 +230,9 @@ public class BuildingManager : MonoBehaviour
             {
                 EconomyManager.instance.m_Money -= _building.Price;
             }
-            Building _building2 = Instantiate(m_SelectedBuilding).GetComponent<Building>();
-            _building2.Place(_data, m_DirectionValues[m_CurrentFacingDirection]);
-            BuildBuildings.Add(_building2);
+            Building _newBuilding = Instantiate(m_SelectedBuilding).GetComponent<Building>();
+            _newBuilding.Place(_data, m_DirectionValues[m_CurrentFacingDirection]);
+            BuildBuildings.Add(_newBuilding);
             MoneyUIScript.Instance.UpdateTaxAmount((int)TaxManager.Instance.TaxAmountTotal);
 
             foreach (AudioClip _clip in m_BuildingAudios)

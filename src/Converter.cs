@@ -23,26 +23,26 @@ public class Converter : Building
         {
             yield return new WaitUntil(()=> !Singleton<DataManager>.Instance.PowerOff);
             yield return new WaitForSeconds(1f);
-            int howManyRequriedItemsCheck = -1;
+            int recipeIndex = -1;
             bool isdone = false;
-            for (int BluePrintItem = 0; BluePrintItem < allTheRecipes.Respies.Count; BluePrintItem++)
+            for (int recipe = 0; recipe < allTheRecipes.Respies.Count; recipe++)
             {
-                for (int RespiesInputItem = 0; RespiesInputItem < allTheRecipes.Respies[BluePrintItem].Input.Count; RespiesInputItem++)
+                for (int inputIndex = 0; inputIndex < allTheRecipes.Respies[recipe].Input.Count; inputIndex++)
                 {
-                    itemTypeAmount itemInList = allTheRecipes.Respies[BluePrintItem].Input[RespiesInputItem];
+                    itemTypeAmount itemInList = allTheRecipes.Respies[recipe].Input[inputIndex];
 
                     if (ArrayOfSortedItems[(int)itemInList.typeOfItem] < itemInList.Amount)
                     {
                         break;
                     }
-                    if(RespiesInputItem == allTheRecipes.Respies[BluePrintItem].Input.Count - 1)
+                    if(inputIndex == allTheRecipes.Respies[recipe].Input.Count - 1)
                     {
                         isdone = true;
                     }
                 }
                 if (isdone)
                 {
-                    howManyRequriedItemsCheck = BluePrintItem;
+                    recipeIndex = recipe;
                     break;
                 }
             }
@@ -52,11 +52,11 @@ public class Converter : Building
                 {
                     continue;
                 }
-                foreach(itemTypeAmount itemInList in allTheRecipes.Respies[howManyRequriedItemsCheck].Input)
+                foreach(itemTypeAmount itemInList in allTheRecipes.Respies[recipeIndex].Input)
                 {
                     ArrayOfSortedItems[(int)itemInList.typeOfItem] -= itemInList.Amount;
                 }
-                PoolableObject newItem = Singleton<ItemManager>.Instance.ItemPools[allTheRecipes.Respies[howManyRequriedItemsCheck].Output].GetObject();
+                PoolableObject newItem = Singleton<ItemManager>.Instance.ItemPools[allTheRecipes.Respies[recipeIndex].Output].GetObject();
                 newItem.SpawnObject(transform.position);
                 AudioPlayInfo audioInfo = new AudioPlayInfo(){
                     Clip = Singleton<DataManager>.Instance.AudioSamples.DrillSounds[Random.Range(0, Singleton<DataManager>.Instance.AudioSamples.DrillSounds.Length)],

@@ -95,17 +95,17 @@ public class GridManager : Singleton<GridManager>
 
     public Vector3Int CoordToGridCoord(Vector3 pos)
     {
-        Vector3Int pot = Vector3Int.RoundToInt(pos / size);
-        if (isNotInGridRange(pot))
+        Vector3Int coord = Vector3Int.RoundToInt(pos / size);
+        if (isNotInGridRange(coord))
         {
             return -Vector3Int.one;
         }
 
-        return pot;
+        return coord;
     }
-    public bool isNotInGridRange(Vector3 posthatsInGrid)
+    public bool isNotInGridRange(Vector3 position)
     {
-        return posthatsInGrid.x < 0 -0.5f || posthatsInGrid.x > theGrid.GetLength(0) - 1 + 0.5f || posthatsInGrid.z < 0 - 0.5f || posthatsInGrid.z > theGrid.GetLength(1) - 1 + 0.5f;
+        return position.x < 0 -0.5f || position.x > theGrid.GetLength(0) - 1 + 0.5f || position.z < 0 - 0.5f || position.z > theGrid.GetLength(1) - 1 + 0.5f;
     }
     public bool isNotInGridRange(int x, int z)
     {

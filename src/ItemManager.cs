@@ -35,7 +35,7 @@ public class ItemManager : Singleton<ItemManager>
     public Dictionary<ItemTypes, ObjectPool> ItemPools { get; private set; }
     #endregion
 
-    #region PriateFields
+    #region PrivateFields
     private List<ConveyerBelt> m_ConveyerBelts;
     #endregion
     // Start is called before the first frame update

@@ -55,17 +55,17 @@ public class MoneyUIScript : Singleton<MoneyUIScript>
         }
     }
 
-    public void StartTaxTimer(float Time)
+    public void StartTaxTimer(float _time)
     {
-        StartCoroutine(StartTaxTimerUi(Time));
+        StartCoroutine(StartTaxTimerUi(_time));
     }
 
-    private IEnumerator StartTaxTimerUi(float Time)
+    private IEnumerator StartTaxTimerUi(float _time)
     {
         TaxTimerActive = true;
-        for (int i = (int)Time; i > 0; i--)
+        for (int i = (int)_time; i > 0; i--)
         {
-            m_TaxTimer.color = m_TaxGradient.Evaluate(i / Time);
+            m_TaxTimer.color = m_TaxGradient.Evaluate(i / _time);
             m_TaxTimer.text = i.ToString();
             yield return new WaitForSeconds(1);
         }

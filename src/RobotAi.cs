@@ -28,8 +28,8 @@ public class RobotAi : MonoBehaviour
         }
         if (CellWereIAm == null)
         {
-            Vector3Int temp = Singleton<GridManager>.Instance.CoordToGridCoord(myStorage.transform.position);
-            CellWereIAm = Singleton<GridManager>.Instance.theGrid[temp.x, temp.z];
+            Vector3Int gridCoord = Singleton<GridManager>.Instance.CoordToGridCoord(myStorage.transform.position);
+            CellWereIAm = Singleton<GridManager>.Instance.theGrid[gridCoord.x, gridCoord.z];
         }
 
         transform.position = CellWereIAm.pos + Vector3Int.up;
@@ -44,13 +44,13 @@ public class RobotAi : MonoBehaviour
     {
         BuildingManager.Instance.GridChanged -= RecalulatePath;
     }
-    private void RecalulatePath(object sender, GridData yes)
+    private void RecalulatePath(object sender, GridData changedCell)
     {
         if (GotGoal)
         {
             foreach (GridData onepath in Path)
             {
-                if (yes == onepath)
+                if (changedCell == onepath)
                 {
                     GotGoal = gotoGrid(Goal);
                     break;
@@ -193,19 +193,19 @@ public class RobotAi : MonoBehaviour
         {
             return;
         }
-        foreach (ConveyerBelt checker in Singleton<ItemManager>.Instance.getConveyerBelts())
+        foreach (ConveyerBelt belt in Singleton<ItemManager>.Instance.getConveyerBelts())
         {
             
-            checker.CheckEnd();
-            if (checker.End && checker.Item.Count > 0)
+            belt.CheckEnd();
+            if (belt.End && belt.Item.Count > 0)
             {
-                foreach (var obj in checker.Item)
+                foreach (var obj in belt.Item)
                 {
                     if (obj.GetComponent<Item>().myitemType == myStorage.TypeStorage)
                     {
-                        Vector3Int temp = Singleton<GridManager>.Instance.CoordToGridCoord(checker.transform.position);
+                        Vector3Int gridCoord = Singleton<GridManager>.Instance.CoordToGridCoord(belt.transform.position);
 
-                        Goal = Singleton<GridManager>.Instance.theGrid[temp.x, temp.z];
+                        Goal = Singleton<GridManager>.Instance.theGrid[gridCoord.x, gridCoord.z];
                         GotGoal = gotoGrid(Goal);
                         return;
 

@@ -107,9 +107,9 @@ public class Spliter : Building
 
         //Check Max of belts
         MaxIndex = 0;
-        foreach (var item in _ConnectBelts)
+        foreach (var belt in _ConnectBelts)
         {
-            if (item) MaxIndex++;
+            if (belt) MaxIndex++;
         }
     }
 

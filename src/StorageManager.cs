@@ -145,12 +145,12 @@ public class StorageManager : Singleton<StorageManager>
     /// Counts the registered storages of the given type, e.g. for building prices or checks
     /// elsewhere.
     /// </summary>
-    public int AmountOfStorages(ItemTypes types)
+    public int AmountOfStorages(ItemTypes type)
     {
         int amount = 0;
-        foreach (var item in m_Storages)
+        foreach (var storage in m_Storages)
         {
-            if (item.TypeStorage == types) amount++;
+            if (storage.TypeStorage == type) amount++;
         }
         return amount;
     }
@@ -197,11 +197,11 @@ public class StorageManager : Singleton<StorageManager>
         AmountStored[type] = newAmount;
     }
 
-    public bool IsStorageOfType(ItemTypes types)
+    public bool IsStorageOfType(ItemTypes type)
     {
-        foreach (var item in m_Storages)
+        foreach (var storage in m_Storages)
         {
-            if (item.TypeStorage == types) return true;
+            if (storage.TypeStorage == type) return true;
         }
 
         return false;

@@ -45,10 +45,10 @@ public class TaxManager : Singleton<TaxManager>
     private int CaculateTaxAmount()
     {
         int amount = 0;
-        foreach (Building item in BuildingManager.Instance.BuildBuildings)
+        foreach (Building building in BuildingManager.Instance.BuildBuildings)
         {
             // E.g. three buildings with tax prices 5, 5 and 10 give a total of 20.
-            amount += item.TaxPrice;
+            amount += building.TaxPrice;
         }
         return amount;
     } 
