@@ -10,7 +10,7 @@ public class BuildingManager : MonoBehaviour
     [SerializeField] private bool GodMode;
 
     //Selection
-    private BuildingManager.BuildTool m_CurrentBuidingTool;
+    private BuildTool m_CurrentBuidingTool;
 
     public event System.EventHandler<GridData> GridChanged;
 
@@ -50,29 +50,29 @@ public class BuildingManager : MonoBehaviour
     [Header("Audio Settings")]
     [SerializeField] private AudioClip[] m_BuildingAudios;
 
-    public void SetTool(BuildingManager.BuildTool _tool)
+    public void SetTool(BuildTool _tool)
     {
         switch (_tool)
         {
-            case BuildingManager.BuildTool.Build:
+            case BuildTool.Build:
                 BuildingManagerChecker.Check(BuildingManagerChecker.ToolTipCheckingTypes.BuildToolCheck, true);
                 break;
 
-            case BuildingManager.BuildTool.Destroy:
+            case BuildTool.Destroy:
                 BuildingManagerChecker.Check(BuildingManagerChecker.ToolTipCheckingTypes.DestoryToolCheck, true);
                 break;
 
-            case BuildingManager.BuildTool.Move:
+            case BuildTool.Move:
                 BuildingManagerChecker.Check(BuildingManagerChecker.ToolTipCheckingTypes.MoveToolCheck, true);
                 break;
 
-            case BuildingManager.BuildTool.None:
+            case BuildTool.None:
                 break;
         }
 
-        if (m_CurrentBuidingTool == BuildingManager.BuildTool.Move && m_SelectedBuilding != null)
+        if (m_CurrentBuidingTool == BuildTool.Move && m_SelectedBuilding != null)
         {
-            if (_tool == BuildingManager.BuildTool.Destroy || _tool == BuildingManager.BuildTool.Build || _tool == BuildingManager.BuildTool.None)
+            if (_tool == BuildTool.Destroy || _tool == BuildTool.Build || _tool == BuildTool.None)
             {
                 if (m_SelectedBuilding.GetComponent<Building>().AlreadyBuild || m_SelectedBuilding.GetComponent<Building>().IsLifiting)
                 {
@@ -131,7 +131,7 @@ public class BuildingManager : MonoBehaviour
 
     public void SetSelectedGameObject(GameObject obj)
     {
-        if (m_CurrentBuidingTool != BuildingManager.BuildTool.Build)
+        if (m_CurrentBuidingTool != BuildTool.Build)
         {
             return;
         }

@@ -108,7 +108,7 @@ public class ContractManager : MonoBehaviour
         {
             if (!contractActive)
             {
-                yield return new WaitUntil(()=> !Singleton<Tutorial>.Instance.InTutorial);
+                yield return new WaitUntil(()=> !Tutorial.Instance.InTutorial);
                 yield return new WaitForSeconds(m_contractEventTime);
 
                 if (contractActive)

@@ -21,7 +21,7 @@ public class Converter : Building
     {
         while (true)
         {
-            yield return new WaitUntil(()=> !Singleton<DataManager>.Instance.PowerOff);
+            yield return new WaitUntil(()=> !DataManager.Instance.PowerOff);
             yield return new WaitForSeconds(1f);
             int recipeIndex = -1;
             bool isdone = false;
@@ -56,15 +56,15 @@ public class Converter : Building
                 {
                     ArrayOfSortedItems[(int)itemInList.typeOfItem] -= itemInList.Amount;
                 }
-                PoolableObject newItem = Singleton<ItemManager>.Instance.ItemPools[allTheRecipes.Respies[recipeIndex].Output].GetObject();
+                PoolableObject newItem = ItemManager.Instance.ItemPools[allTheRecipes.Respies[recipeIndex].Output].GetObject();
                 newItem.SpawnObject(transform.position);
                 AudioPlayInfo audioInfo = new AudioPlayInfo(){
-                    Clip = Singleton<DataManager>.Instance.AudioSamples.DrillSounds[Random.Range(0, Singleton<DataManager>.Instance.AudioSamples.DrillSounds.Length)],
+                    Clip = DataManager.Instance.AudioSamples.DrillSounds[Random.Range(0, DataManager.Instance.AudioSamples.DrillSounds.Length)],
                     Pitch = 1f,
                     Volume = 1f,
                     Priorty = 128
                 };
-                Singleton<AudioManager>.Instance.PlaySound(audioInfo, transform.position);
+                AudioManager.Instance.PlaySound(audioInfo, transform.position);
                 ConnectedToBuilding.ReceiveItem(newItem.gameObject);
             }
         }

@@ -27,7 +27,7 @@ public class ConveyerBelt : Building
     {
         // Registers with ItemManager only when the build event fires, so the belt moves nothing
         // before it is built.
-        OnBuild += Singleton<ItemManager>.Instance.AddToList;
+        OnBuild += ItemManager.Instance.AddToList;
         Item = new List<GameObject>();
     }
 
@@ -82,7 +82,7 @@ public class ConveyerBelt : Building
 
         Item = new List<GameObject>();
 
-        Singleton<ItemManager>.Instance.Remove(this);
+        ItemManager.Instance.Remove(this);
     }
 
     public override void OnLift()

@@ -19,7 +19,7 @@ public class RobotAi : MonoBehaviour
     Dictionary<ItemTypes, int> itemsOnDrone;
     public void startupSettings()
     {
-        foreach (GridData neighb in Singleton<GridManager>.Instance.Getneighbours(myStorage.transform.position))
+        foreach (GridData neighb in GridManager.Instance.Getneighbours(myStorage.transform.position))
         {
             if (neighb != null && neighb.buildingobject == null)
             {
@@ -28,8 +28,8 @@ public class RobotAi : MonoBehaviour
         }
         if (CellWereIAm == null)
         {
-            Vector3Int gridCoord = Singleton<GridManager>.Instance.CoordToGridCoord(myStorage.transform.position);
-            CellWereIAm = Singleton<GridManager>.Instance.theGrid[gridCoord.x, gridCoord.z];
+            Vector3Int gridCoord = GridManager.Instance.CoordToGridCoord(myStorage.transform.position);
+            CellWereIAm = GridManager.Instance.theGrid[gridCoord.x, gridCoord.z];
         }
 
         transform.position = CellWereIAm.pos + Vector3Int.up;
@@ -193,7 +193,7 @@ public class RobotAi : MonoBehaviour
         {
             return;
         }
-        foreach (ConveyerBelt belt in Singleton<ItemManager>.Instance.getConveyerBelts())
+        foreach (ConveyerBelt belt in ItemManager.Instance.getConveyerBelts())
         {
             
             belt.CheckEnd();
@@ -203,9 +203,9 @@ public class RobotAi : MonoBehaviour
                 {
                     if (obj.GetComponent<Item>().myitemType == myStorage.TypeStorage)
                     {
-                        Vector3Int gridCoord = Singleton<GridManager>.Instance.CoordToGridCoord(belt.transform.position);
+                        Vector3Int gridCoord = GridManager.Instance.CoordToGridCoord(belt.transform.position);
 
-                        Goal = Singleton<GridManager>.Instance.theGrid[gridCoord.x, gridCoord.z];
+                        Goal = GridManager.Instance.theGrid[gridCoord.x, gridCoord.z];
                         GotGoal = gotoGrid(Goal);
                         return;
 
@@ -234,7 +234,7 @@ public class RobotAi : MonoBehaviour
         Storage storagetoWhereRobotGoes = Goal.buildingobject.GetComponent<Storage>();
         storagetoWhereRobotGoes.AddAmount(itemsOnDrone[storagetoWhereRobotGoes.TypeStorage]);
         itemsOnDrone[storagetoWhereRobotGoes.TypeStorage] = 0;
-        Singleton<StorageManager>.Instance.UpdateStorages();
+        StorageManager.Instance.UpdateStorages();
     }
     bool CalulatePath(GridData GoingTo)   
     {
@@ -268,7 +268,7 @@ public class RobotAi : MonoBehaviour
                 GetFinalPath(CellWereIAm, GoingTo);
                 return true;
             }
-            GridData[] neighbours = Singleton<GridManager>.Instance.Getneighbours(currentNode.gridData.pos);
+            GridData[] neighbours = GridManager.Instance.Getneighbours(currentNode.gridData.pos);
             foreach(GridData neighbourNode in neighbours)
             {
                 if (GoingTo != neighbourNode && (neighbourNode == null || neighbourNode.buildingobject != null || closedList.Exists(x => x.gridData == neighbourNode)))

@@ -38,7 +38,7 @@ public class Storage : Building
         TypeStorage = StorageType;
         // Fixed capacity, which StorageManager sums into the per-type maximum.
         MaxStorage = 30;
-        Singleton<StorageManager>.Instance.AddToList(this);
+        StorageManager.Instance.AddToList(this);
         if (StorageType != ItemTypes.fullMech)
         {
             // The spawned robot is given this storage and started, and it is destroyed again when
@@ -73,7 +73,7 @@ public class Storage : Building
             AddAmount(1);
 
             //Update the stotage
-            Singleton<StorageManager>.Instance.UpdateStorages();
+            StorageManager.Instance.UpdateStorages();
         }
     }
     /// <summary>
@@ -88,7 +88,7 @@ public class Storage : Building
     public void AddAmount(int _amount)
     {
         AmountInStorage += _amount;
-        Singleton<StorageManager>.Instance.AddToStorages(TypeStorage, _amount);
+        StorageManager.Instance.AddToStorages(TypeStorage, _amount);
         for (int i = 0; i < _amount; i++)
         {
             AddHoldPoint();
@@ -113,8 +113,8 @@ public class Storage : Building
         // the per-type maximum and the totals are trimmed to the remaining space.
         base.OnDestroyBuilding();
         //Remove from storage manager
-        Singleton<StorageManager>.Instance.Remove(this);
-        Singleton<StorageManager>.Instance.UpdateStorages();
+        StorageManager.Instance.Remove(this);
+        StorageManager.Instance.UpdateStorages();
 
         if (myRobotAi != null)
         {

@@ -32,7 +32,7 @@ public class StorageManager : Singleton<StorageManager>
         CreateAmount();
 
         // SellTabUI must already exist when Start runs, because its instance is read here.
-        OnStorageUpdate += Singleton<SellTabUI>.Instance.UpdateTextAmounts;
+        OnStorageUpdate += SellTabUI.Instance.UpdateTextAmounts;
 
         m_Storages = new List<Storage>();
     }

@@ -35,10 +35,10 @@ public class TaxManager : Singleton<TaxManager>
             });
 
             //Start the timer 
-            Singleton<MoneyUIScript>.Instance.StartTaxTimer(m_CoolDown);
+            MoneyUIScript.Instance.StartTaxTimer(m_CoolDown);
             
             //Wait till timer is done
-            yield return new WaitUntil(() => Singleton<MoneyUIScript>.Instance.TaxTimerActive == false);
+            yield return new WaitUntil(() => MoneyUIScript.Instance.TaxTimerActive == false);
         }
     }
 
