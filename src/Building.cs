@@ -50,7 +50,7 @@ public class Building : MonoBehaviour
         }
         _data.buildingobject = gameObject;
         transform.position = _data.pos + new Vector3(0, 0.5f, 0) + SpawnOffset;
-        gameObject.transform.LookAt(transform.position + _dir);
+        transform.LookAt(transform.position + _dir);
 
         //update neighbours with new neigbour (check if it can connect)
         if (_tempNeighbours != null)

@@ -18,7 +18,7 @@ public class BuildingToolTip : MonoBehaviour,IPointerEnterHandler, IPointerExitH
     void Start()
     {
         rootToolTip = ToolTipUiTitle.transform.parent.gameObject;
-        rootToolTip.gameObject.SetActive(false);
+        rootToolTip.SetActive(false);
         Vector3 tempsize = rootToolTip.GetComponent<RectTransform>().sizeDelta;
         ToolTipSize = new Vector3(tempsize.x/2 + 3, tempsize.y/2 + 3, 0f);
     }

@@ -66,9 +66,7 @@ public class ContractManager : MonoBehaviour
     {
         contractActive = true;
 
-        Contract m_tempContract = m_Contracts[Random.Range(0, m_Contracts.Count)];
-
-        m_ui.StartContract(m_tempContract);
+        m_ui.StartContract(m_Contracts[Random.Range(0, m_Contracts.Count)]);
     }
 
     public void CompleteContract(bool _succeeded, Contract _contract)

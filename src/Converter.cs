@@ -14,8 +14,7 @@ public class Converter : Building
     public override void ReceiveItem(GameObject item)
     {
         item.GetComponent<PoolableObject>().PoolObject();
-        Item item1 = item.GetComponent<Item>();
-        ArrayOfSortedItems[(int)item1.myitemType]++;
+        ArrayOfSortedItems[(int)item.GetComponent<Item>().myitemType]++;
     }
     private IEnumerator tryConverting()
     {

@@ -64,24 +64,24 @@ public class EconomyManager : MonoBehaviour
     public void DecreaseArmValue()
     {
         arm_Value += min_Value_Drop;
-        arm_Value = (int)Mathf.Clamp(arm_Value, 1, max_value);
+        arm_Value = Mathf.Clamp(arm_Value, 1, max_value);
     }
 
     public void DecreaseLegValue()
     {
         leg_Value += min_Value_Drop;
-        leg_Value = (int)Mathf.Clamp(leg_Value, 1, max_value);
+        leg_Value = Mathf.Clamp(leg_Value, 1, max_value);
     }
 
     public void DecreaseHeadValue()
     {
         head_Value += min_Value_Drop;
-        head_Value = (int)Mathf.Clamp(head_Value, 1, max_value);
+        head_Value = Mathf.Clamp(head_Value, 1, max_value);
     }
     public void DecreaseMechValue()
     {
         mech_value += min_Value_Drop * 5;
-        mech_value = (int)Mathf.Clamp(mech_value, 1, max_value * 5);
+        mech_value = Mathf.Clamp(mech_value, 1, max_value * 5);
     }
 
     public void IncreaseArmValue()

@@ -88,9 +88,7 @@ public class GridManager : Singleton<GridManager>
     {
         Ray mouseray = Camera.main.ScreenPointToRay(Input.mousePosition);
         float rayDest = -mouseray.origin.y / mouseray.direction.y;
-        Vector3 mousePoint = mouseray.GetPoint(rayDest);
-
-        return mousePoint;
+        return mouseray.GetPoint(rayDest);
     }
 
     public Vector3Int CoordToGridCoord(Vector3 pos)

@@ -13,7 +13,7 @@ public class LookAtCamera : MonoBehaviour
     void Update()
     {
         
-        transform.LookAt(m_Cam.transform.transform.transform.position);
+        transform.LookAt(m_Cam.transform.position);
         
     }
 }

@@ -216,7 +216,7 @@ public class RobotAi : MonoBehaviour
     }
     void GetitemFromBelt()
     {
-        ConveyerBelt thebeltToRobot = Goal.buildingobject.GetComponent<ConveyerBelt>(); ;
+        ConveyerBelt thebeltToRobot = Goal.buildingobject.GetComponent<ConveyerBelt>();
         for (int k = thebeltToRobot.Item.Count - 1; k >= 0; k--)
         {
             if(thebeltToRobot.Item[k].GetComponent<Item>().myitemType == myStorage.TypeStorage)
@@ -300,7 +300,7 @@ public class RobotAi : MonoBehaviour
     
     int GetManhattendistance(GridData nodeA, GridData nodeB)
     {
-        return (int)(Mathf.Abs(nodeA.pos.x - nodeB.pos.x) + Mathf.Abs(nodeA.pos.z - nodeB.pos.z));
+        return Mathf.Abs(nodeA.pos.x - nodeB.pos.x) + Mathf.Abs(nodeA.pos.z - nodeB.pos.z);
     }
     void GetFinalPath(GridData start, GridData stop)
     {

@@ -155,7 +155,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                         {
                             _economyManager.SellMech();
                         }
-                        StorageManager.Instance.RemoveAmountOfStorage(ItemTypes.fullMech, (int)_amountSell);
+                        StorageManager.Instance.RemoveAmountOfStorage(ItemTypes.fullMech, i_amountSell);
                         OnSell?.Invoke();
                     }
                     break;
