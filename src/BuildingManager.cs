@@ -304,7 +304,7 @@ public class BuildingManager : MonoBehaviour
 
             int _index = (int)m_CurrentFacingDirection;
             _index++;
-            if (_index > 3)
+            if (_index > (int)Directions.Left)
             {
                 _index = 0;
             }

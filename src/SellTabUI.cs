@@ -82,8 +82,8 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
     {
         if (Input.GetKeyDown(KeyCode.B))
         {
-            _amountParts[1]++;
-            _amountParts[2]++;
+            _amountParts[(int)ItemTypes.robotArm]++;
+            _amountParts[(int)ItemTypes.robotHead]++;
             _amountParts[4]++;
         }
     }
@@ -111,7 +111,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
             switch ((ItemTypes)enumIndex)
             {
                 case ItemTypes.robotHead:
-                    if (_amountParts[2] > 0 && _amountParts[2] >= _amountSell)
+                    if (_amountParts[(int)ItemTypes.robotHead] > 0 && _amountParts[(int)ItemTypes.robotHead] >= _amountSell)
                     {
                         for (int i = 0; i < _amountSell; i++)
                         {
@@ -124,7 +124,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                     break;
 
                 case ItemTypes.robotLeg:
-                    if (_amountParts[0] > 0 && _amountParts[0] >= _amountSell)
+                    if (_amountParts[(int)ItemTypes.robotLeg] > 0 && _amountParts[(int)ItemTypes.robotLeg] >= _amountSell)
                     {
                         for (int i = 0; i < _amountSell; i++)
                         {
@@ -137,7 +137,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                     break;
 
                 case ItemTypes.robotArm:
-                    if (_amountParts[1] > 0 && _amountParts[1] >= _amountSell)
+                    if (_amountParts[(int)ItemTypes.robotArm] > 0 && _amountParts[(int)ItemTypes.robotArm] >= _amountSell)
                     {
                         for (int i = 0; i < _amountSell; i++)
                         {
@@ -149,7 +149,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
                     break;
 
                 case ItemTypes.fullMech:
-                    if (_amountParts[3] > 0 && _amountParts[3] >= _amountSell)
+                    if (_amountParts[(int)ItemTypes.fullMech] > 0 && _amountParts[(int)ItemTypes.fullMech] >= _amountSell)
                     {
                         for (int i = 0; i < _amountSell; i++)
                         {
@@ -171,7 +171,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
     public void storeMech()
     {
         if (!StorageManager.Instance.IsStorageOfType(ItemTypes.fullMech)) return;
-        if (_amountParts[0] > 0 && _amountParts[1] > 0 && _amountParts[2] > 0)
+        if (_amountParts[(int)ItemTypes.robotLeg] > 0 && _amountParts[(int)ItemTypes.robotArm] > 0 && _amountParts[(int)ItemTypes.robotHead] > 0)
         {
             StorageManager.Instance.AddToStorages(ItemTypes.fullMech, 1);
             StorageManager.Instance.RemoveAmountOfStorage(ItemTypes.robotArm, 1);
@@ -199,9 +199,9 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
     }
     void _HeadCheck()
     {
-        _amountParts[2] = StorageManager.Instance.GetAmount(ItemTypes.robotHead);
+        _amountParts[(int)ItemTypes.robotHead] = StorageManager.Instance.GetAmount(ItemTypes.robotHead);
 
-        if (_amountParts[2] > 0)
+        if (_amountParts[(int)ItemTypes.robotHead] > 0)
         {
             _headBox.isOn = true;
         }
@@ -212,7 +212,7 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
     }
     void _MechCheck()
     {
-        _amountParts[3] = StorageManager.Instance.GetAmount(ItemTypes.fullMech);
+        _amountParts[(int)ItemTypes.fullMech] = StorageManager.Instance.GetAmount(ItemTypes.fullMech);
     }
     void PlayRandomCoinSound()
     {
@@ -229,9 +229,9 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
     }
     void _ArmCheck()
     {
-        _amountParts[1] = StorageManager.Instance.GetAmount(ItemTypes.robotArm);
+        _amountParts[(int)ItemTypes.robotArm] = StorageManager.Instance.GetAmount(ItemTypes.robotArm);
 
-        if (_amountParts[1] > 0)
+        if (_amountParts[(int)ItemTypes.robotArm] > 0)
         {
             _ArmBox.isOn = true;
         }
@@ -242,9 +242,9 @@ public class SellTabUI : Singleton<SellTabUI>, ToolTipCheck
     }
     void _LegCheck()
     {
-        _amountParts[0] = StorageManager.Instance.GetAmount(ItemTypes.robotLeg);
+        _amountParts[(int)ItemTypes.robotLeg] = StorageManager.Instance.GetAmount(ItemTypes.robotLeg);
 
-        if (_amountParts[0] > 0)
+        if (_amountParts[(int)ItemTypes.robotLeg] > 0)
         {
             _LegBox.isOn = true;
         }
